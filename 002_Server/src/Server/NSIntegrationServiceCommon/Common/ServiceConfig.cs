@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Reflection;
+using System.Configuration;
+
+namespace NSIntegrationServiceCommon.Common
+{
+    public class ServiceConfig
+    {
+        public string WSApplicationDirectory;               // Web service executing directory
+        public string CompanyQueueListConfigFileFullPath;
+        public string CompanyEndpointListConfigFileFullPath;
+        public string SchemaFileListConfigFileFullPath;
+        public string LogFilesFolderFullPath;
+        public string XmlScmemasFolderFullPath;
+        public string MessageTempFiles;                     // Stores Message file temporarily message before sendin
+        public bool CollectLoggingData;
+        public string QueuePath;
+        public string MessageLabelText;
+        public string SendEncoding;
+        public string ReceiveEncoding;
+        public int MSMQTimeOut;
+        public bool TraceLogging;
+        public bool ErrorLogging;
+        public bool DatastreamLogging;
+
+        private delegate bool ConvertToBool(string s);
+
+        public ServiceConfig()
+        {
+            ConvertToBool convert = bs =>
+            {
+                if (!string.IsNullOrEmpty(bs))
+                {
+                    if (bs.ToLower() == "j" || bs.ToLower() == "ja" || bs.ToLower() == "y" || bs.ToLower() == "yes" || bs.ToLower() == "true")
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            };
+
+            try
+            {
+                string localDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                string testBaseDir = localDir.Substring(0, localDir.LastIndexOf(@"\bin"));
+                if (testBaseDir.StartsWith(@"file:\"))
+                {
+                    testBaseDir = testBaseDir.Substring(6);
+                }
+                WSApplicationDirectory = testBaseDir;
+                CompanyQueueListConfigFileFullPath = Path.Combine(WSApplicationDirectory, @"ServiceLists.config");
+                CompanyEndpointListConfigFileFullPath = Path.Combine(WSApplicationDirectory, @"ServiceLists.config");
+                LogFilesFolderFullPath = Path.Combine(WSApplicationDirectory, @"Log");
+                XmlScmemasFolderFullPath = Path.Combine(WSApplicationDirectory, @"xml\schemas");
+                SchemaFileListConfigFileFullPath = Path.Combine(XmlScmemasFolderFullPath, @"SchemaFiles.config");
+
+                NameValueCollection appSetting = ConfigurationManager.AppSettings;
+                string keyToProcess = string.Empty;
+                for (int k = 0; k < appSetting.Count; k++)
+                {
+                    keyToProcess = appSetting.GetKey(k).ToLower();
+                    if (keyToProcess == "QueuePath".ToLower())
+                    {
+                        QueuePath = appSetting[k];
+                    }
+                    else if (keyToProcess == "MessageLabelText".ToLower())
+                    {
+                        MessageLabelText = appSetting[k];
+                    }
+                    else if (keyToProcess == "SendEncoding".ToLower())
+                    {
+                        SendEncoding = appSetting[k];
+                    }
+                    else if (keyToProcess == "ReceiveEncoding".ToLower())
+                    {
+                        ReceiveEncoding = appSetting[k];
+                    }
+                    else if (keyToProcess == "MSMQTimeOut".ToLower())
+                    {
+                        if (!int.TryParse(appSetting[k], out MSMQTimeOut))
+                        {
+                            MSMQTimeOut = 0;
+                        }
+                    }
+                    else if (keyToProcess == "TraceLogging".ToLower())
+                    {
+                        TraceLogging = convert(appSetting[k]);
+                    }
+                    else if (keyToProcess == "ErrorLogging".ToLower())
+                    {
+                        ErrorLogging = convert(appSetting[k]);
+                    }
+                    else if (keyToProcess == "DatastreamLogging".ToLower())
+                    {
+                        DatastreamLogging = convert(appSetting[k]);
+                    }
+                    else if (keyToProcess == "MessageTempFiles".ToLower())
+                    {
+                        MessageTempFiles = appSetting[k];
+                        if (!MessageTempFiles.EndsWith("\\"))
+                        {
+                            MessageTempFiles = MessageTempFiles + "\\";
+                        }
+                    }
+                }
+                if (ErrorLogging || TraceLogging)
+                {
+                    CollectLoggingData = true;
+                }
+                else
+                {
+                    CollectLoggingData = false;
+                }
+            }
+            catch (Exception e)
+            {
+                throw new System.Exception("ServiceConfig: " + e.Message);
+            }
+        }
+
+        public string ListAllConfigSettings()
+        {
+            return "WSApplicationDirectory=" + WSApplicationDirectory + Environment.NewLine +
+                "CompanyQueueListConfigFileFullPath=" + CompanyQueueListConfigFileFullPath + Environment.NewLine +
+                "CompanyEndpointListConfigFileFullPath=" + CompanyEndpointListConfigFileFullPath + Environment.NewLine +
+                "SchemaFileListConfigFileFullPath=" + SchemaFileListConfigFileFullPath + Environment.NewLine +
+                "LogFilesFolderFullPath=" + LogFilesFolderFullPath + Environment.NewLine +
+                "XmlScmemasFolderFullPath=" + XmlScmemasFolderFullPath + Environment.NewLine +
+                "QueuePath=" + QueuePath + Environment.NewLine +
+                "MessageLabelText=" + MessageLabelText + Environment.NewLine +
+                "SendEncoding=" + SendEncoding + Environment.NewLine +
+                "ReceiveEncoding=" + ReceiveEncoding + Environment.NewLine +
+                "MSMQTimeOut=" + MSMQTimeOut.ToString() + Environment.NewLine +
+                "TraceLogging=" + TraceLogging.ToString() + Environment.NewLine +
+                "ErrorLogging=" + ErrorLogging.ToString() + Environment.NewLine +
+                "DatastreamLogging=" + DatastreamLogging.ToString() + Environment.NewLine +
+                "CollectLoggingData=" + CollectLoggingData.ToString() + Environment.NewLine;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace NSIntegrationServiceCommon.Common
+{
+    public class ValidatingException : System.ApplicationException
+    {
+        public ValidatingException(string msg) : base(msg)
+        {
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Xml.Linq;
+
+namespace NSIntegrationServiceCommon.DataStreams
+{
+    public class IntegrationServiceResponseManager
+    {
+
+        public IntegrationServiceResponseManager() { }
+
+        public String GetIntegrationServiceResponseAsString(String statusText, String messageText)
+        {
+            XDocument xOut = GetIntegrationServiceResponseAsXDocument(statusText, messageText);
+            return xOut.Declaration.ToString() + Environment.NewLine + xOut.ToString();
+        }
+
+        public XDocument GetIntegrationServiceResponseAsXDocument(String statusText, String messageText)
+        {
+            XNamespace soapenv = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
+            XDocument xOut;
+            String em = String.Empty;
+
+            try
+            {
+                if (messageText.Length > 0)
+                {
+                    Int32 ss = messageText.Length;
+                    if (ss > 1024) { ss = 1024; }
+                    em = messageText.Substring(0, ss);
+                }
+                else { em = messageText; }
+
+                XNamespace xmlns = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
+                xOut = new XDocument(
+                    new XDeclaration("1.0", "utf-8", "yes"),
+                           new XElement(xmlns + "NavisionStatIntegrationOutbound",
+                            new XElement(xmlns + "Batch",
+                            new XAttribute("SenderSystem", ""),
+                            new XAttribute("SenderSystemBatchID", ""),
+                            new XAttribute("Status", statusText),
+                            new XAttribute("OriginalDateTime", ""),
+                            new XAttribute("StatusDateTime", ""),
+                            new XAttribute("NoOfTransactions", "0"),
+                            new XAttribute("NoOfProcessedTransactions", "0"),
+                            new XAttribute("NoOfFailedTransactions", "0"),
+                            new XAttribute("ErrorMessage", em)
+                            )));
+            }
+            catch (Exception e)
+            {
+                throw new System.ApplicationException(string.Format("GetIntegrationServiceResponseAsXDocument(): '{0}'", e.Message));
+            }
+            return xOut;
+
+        }
+
+    }
+}
