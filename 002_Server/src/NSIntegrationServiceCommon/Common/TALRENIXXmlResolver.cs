@@ -30,7 +30,7 @@ namespace NSIntegrationServiceCommon.Common
                         return retVal; // do nothing
 
                     case "http":
-						filePath = Base + retVal.AbsolutePath.Replace("/", "\\");
+						filePath = Base + retVal.AbsolutePath.Replace('/', Path.DirectorySeparatorChar);
 						filePath = filePath.Replace("\\\\", "\\");
 
 						if (!File.Exists(filePath))

@@ -43,8 +43,8 @@ namespace NSIntegrationServiceCommon.Common
 
             try
             {
-                string localDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-                string testBaseDir = localDir.Substring(0, localDir.LastIndexOf(@"\bin"));
+                string localDir = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
+                string testBaseDir = localDir.Substring(0, localDir.LastIndexOf(Path.DirectorySeparatorChar + "bin"));
                 if (testBaseDir.StartsWith(@"file:\"))
                 {
                     testBaseDir = testBaseDir.Substring(6);
@@ -53,7 +53,7 @@ namespace NSIntegrationServiceCommon.Common
                 CompanyQueueListConfigFileFullPath = Path.Combine(WSApplicationDirectory, @"ServiceLists.config");
                 CompanyEndpointListConfigFileFullPath = Path.Combine(WSApplicationDirectory, @"ServiceLists.config");
                 LogFilesFolderFullPath = Path.Combine(WSApplicationDirectory, @"Log");
-                XmlScmemasFolderFullPath = Path.Combine(WSApplicationDirectory, @"xml\schemas");
+                XmlScmemasFolderFullPath = Path.Combine(WSApplicationDirectory, "xml", "schemas");
                 SchemaFileListConfigFileFullPath = Path.Combine(XmlScmemasFolderFullPath, @"SchemaFiles.config");
 
                 NameValueCollection appSetting = ConfigurationManager.AppSettings;
@@ -99,9 +99,9 @@ namespace NSIntegrationServiceCommon.Common
                     else if (keyToProcess == "MessageTempFiles".ToLower())
                     {
                         MessageTempFiles = appSetting[k];
-                        if (!MessageTempFiles.EndsWith("\\"))
+                        if (!MessageTempFiles.EndsWith(Path.DirectorySeparatorChar.ToString()))
                         {
-                            MessageTempFiles = MessageTempFiles + "\\";
+                            MessageTempFiles = MessageTempFiles + Path.DirectorySeparatorChar;
                         }
                     }
                 }

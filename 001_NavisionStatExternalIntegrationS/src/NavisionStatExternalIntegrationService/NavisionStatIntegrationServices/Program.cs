@@ -1,0 +1,24 @@
+using System;
+using System.ServiceModel;
+using System.Threading;
+
+namespace NavisionStatIntegrationService
+{
+    /// <summary>
+    /// Selvhost af NavisionStatIntegrationService (på Windows hostes servicen af IIS).
+    /// Startes med applikationsmappen (web.config, ServiceLists.config, Log) som arbejdsmappe.
+    /// </summary>
+    public static class Program
+    {
+        public static void Main()
+        {
+            ServiceHost host = new ServiceHost(typeof(NavisionStatIntegrationServiceImpl));
+            host.Open();
+            foreach (var endpoint in host.Description.Endpoints)
+            {
+                Console.WriteLine("NavisionStatIntegrationService lytter på {0}", endpoint.Address);
+            }
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+}

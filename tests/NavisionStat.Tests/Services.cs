@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.ServiceModel;
+using System.Threading;
+using System.Xml;
+using System.Xml.Linq;
+using NSInternalIntegrationService;
+using Xunit;
+
+namespace NavisionStat.Tests
+{
+    /// <summary>
+    /// Starter de byggede programmer med mono fra deres applikationsmappe, som README'en gør,
+    /// så de leverede konfigurationer og data er dem der testes.
+    /// </summary>
+    public sealed class Services : IDisposable
+    {
+        public const string InternalAddress = "http://127.0.0.1:8091/NSInternalIntegrationService.svc";
+        public static readonly XNamespace Ns = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
+        public static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
+
+        public RunningProgram Internal;
+
+        public Services()
+        {
+            Internal = StartInternal();
+        }
+
+        public RunningProgram StartInternal()
+        {
+            return new RunningProgram("003_NSInternalIntegrationService", "bin/NSInternalIntegrationService.exe", "");
+        }
+
+        public static string Request(string batchId, int transactions)
+        {
+            var batch = new XElement(Ns + "Batch", new XAttribute("SenderSystem", "GIS"), new XAttribute("SenderSystemBatchID", batchId));
+            for (int i = 0; i < transactions; i++)
+            {
+                batch.Add(new XElement(Ns + "Transaction", new XElement(Ns + "Amount", i)));
+            }
+            return new XElement(Ns + "NavisionStatIntegrationInbound", batch).ToString();
+        }
+
+        public static XElement Batch(string answer)
+        {
+            return XDocument.Parse(answer).Root.Element(Ns + "Batch");
+        }
+
+        public static T Call<TContract, T>(string address, Func<TContract, T> call)
+        {
+            var binding = new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue, ReaderQuotas = XmlDictionaryReaderQuotas.Max };
+            var factory = new ChannelFactory<TContract>(binding, address);
+            try
+            {
+                return call(factory.CreateChannel());
+            }
+            finally
+            {
+                factory.Abort();
+            }
+        }
+
+        public static T CallInternal<T>(Func<INSInternalIntegrationService, T> call)
+        {
+            return Call(InternalAddress, call);
+        }
+
+        public void Dispose()
+        {
+            Internal.Dispose();
+        }
+
+        private static string FindRoot(string dir)
+        {
+            while (!File.Exists(Path.Combine(dir, "NavisionStat.sln")))
+            {
+                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+            }
+            return dir;
+        }
+    }
+
+    /// <summary>Et program startet med mono; dets linjer på stdout samles.</summary>
+    public sealed class RunningProgram : IDisposable
+    {
+        private readonly Process process;
+        private readonly List<string> lines = new List<string>();
+
+        public RunningProgram(string folder, string exe, string arguments)
+        {
+            var info = new ProcessStartInfo("mono", exe + " " + arguments)
+            {
+                WorkingDirectory = Path.Combine(Services.Root, folder),
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            process = Process.Start(info);
+            var started = new ManualResetEventSlim();
+            process.OutputDataReceived += (sender, e) =>
+            {
+                if (e.Data == null) return;
+                lock (lines) lines.Add(e.Data);
+                if (e.Data.Contains("lytter")) started.Set();
+            };
+            process.BeginOutputReadLine();
+            Assert.True(started.Wait(TimeSpan.FromSeconds(60)), exe + " startede ikke");
+        }
+
+        public int Pid
+        {
+            get { return process.Id; }
+        }
+
+        public string[] Output
+        {
+            get { lock (lines) return lines.ToArray(); }
+        }
+
+        public void Dispose()
+        {
+            if (!process.HasExited)
+            {
+                process.Kill();
+            }
+            process.WaitForExit();
+        }
+    }
+
+    [CollectionDefinition("Services")]
+    public class ServicesCollection : ICollectionFixture<Services>
+    {
+    }
+}
