@@ -21,11 +21,19 @@ namespace NavisionStat.Tests
         public static readonly XNamespace Ns = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
         public static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
 
+        public const string MessageTempFiles = "/tmp/NSIntegration/MessageTempFiles";    // som i web.config
         public RunningProgram Internal;
+        public RunningProgram Nav;
 
         public Services()
         {
+            Nav = StartNav("navkey");
             Internal = StartInternal();
+        }
+
+        public RunningProgram StartNav(string navUserKey)
+        {
+            return new RunningProgram("stubs/NavStandIn", "bin/NavStandIn.exe", "nav http://127.0.0.1:8092/ navuser " + navUserKey);
         }
 
         public RunningProgram StartInternal()
@@ -70,6 +78,7 @@ namespace NavisionStat.Tests
         public void Dispose()
         {
             Internal.Dispose();
+            Nav.Dispose();
         }
 
         private static string FindRoot(string dir)
@@ -116,6 +125,16 @@ namespace NavisionStat.Tests
         public string[] Output
         {
             get { lock (lines) return lines.ToArray(); }
+        }
+
+        /// <summary>The line number <paramref name="index"/> on stdout, once it has come.</summary>
+        public string Line(int index)
+        {
+            for (int waited = 0; Output.Length <= index && waited < 5000; waited += 50)
+            {
+                Thread.Sleep(50);
+            }
+            return Output.Length > index ? Output[index] : null;
         }
 
         public void Dispose()
