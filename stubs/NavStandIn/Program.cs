@@ -1,10 +1,13 @@
 // STAND-IN: Microsoft Dynamics NAV can't be had here. This small program stands in for NAV's SOAP web service
-// (codeunit GISWSInterface) so that the internal service's NAV route can run. It is not part of the product.
+// (codeunit GISWSInterface) and for the NAV Application Server (NAS) that serves the MSMQ queues, so that the
+// internal service's NAV and MSMQ routes can run. It is not part of the product.
 using System;
 using System.IO;
 using System.Linq;
+using System.Messaging;
 using System.Net;
 using System.Text;
+using System.Threading;
 using System.Xml.Linq;
 
 namespace NavStandIn
@@ -12,6 +15,7 @@ namespace NavStandIn
     /// <summary>
     /// nav PREFIX [NAVUSER NAVUSERKEY]: answers InvokeNavisionStatWithXml and InvokeNavisionStatWithFilePath (SOAP 1.1)
     /// on the HTTP prefix; with a NAV user and key only calls carrying them as HTTP Basic credentials are answered.
+    /// nas QUEUEPATH REQUESTQUEUE...: answers the request files whose paths arrive on the request queues.
     /// Each answer is computed from the request; one line per call on stdout.
     /// </summary>
     public static class Program
@@ -22,7 +26,49 @@ namespace NavStandIn
 
         public static void Main(string[] args)
         {
-            ServeWebService(args[1], args.Length > 3 ? args[2] : null, args.Length > 3 ? args[3] : null);
+            if (args[0] == "nas")
+            {
+                ServeQueues(args[1], args.Skip(2).ToArray());
+            }
+            else
+            {
+                ServeWebService(args[1], args.Length > 3 ? args[2] : null, args.Length > 3 ? args[3] : null);
+            }
+        }
+
+        private static void ServeQueues(string queuePath, string[] requestQueues)
+        {
+            foreach (var name in requestQueues)
+            {
+                var queue = new MessageQueue(queuePath + name);
+                new Thread(() => ServeQueue(queue, name)).Start();
+            }
+            Console.WriteLine("NAS stand-in lytter på {0}", string.Join(", ", requestQueues));
+        }
+
+        /// <summary>Answers each request file path on the queue with the answer file's path on the message's ResponseQueue.</summary>
+        private static void ServeQueue(MessageQueue queue, string name)
+        {
+            while (true)
+            {
+                var request = queue.Receive();
+                try
+                {
+                    request.BodyStream.Position = 0;
+                    string answerFilePath = AnswerFile(new StreamReader(request.BodyStream, Encoding.UTF8).ReadToEnd(), name);
+                    var answer = new Message
+                    {
+                        BodyStream = new MemoryStream(Encoding.UTF8.GetBytes(answerFilePath)),
+                        CorrelationId = request.Id,
+                        Label = request.Label
+                    };
+                    request.ResponseQueue.Send(answer);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("Fejl: {0}", e.Message);
+                }
+            }
         }
 
         private static void ServeWebService(string prefix, string navUser, string navUserKey)

@@ -24,11 +24,14 @@ namespace NavisionStat.Tests
         public const string MessageTempFiles = "/tmp/NSIntegration/MessageTempFiles";    // som i web.config
         public RunningProgram Internal;
         public RunningProgram Nav;
+        public RunningProgram Nas;
 
         public Services()
         {
             Nav = StartNav("navkey");
             Internal = StartInternal();
+            Nas = new RunningProgram("stubs/NavStandIn", "bin/NavStandIn.exe",
+                @"nas '.\private$\' ns2001onlinerequest1 ns2001onlinerequest2 ns2001batchrequest");
         }
 
         public RunningProgram StartNav(string navUserKey)
@@ -79,6 +82,7 @@ namespace NavisionStat.Tests
         {
             Internal.Dispose();
             Nav.Dispose();
+            Nas.Dispose();
         }
 
         private static string FindRoot(string dir)
@@ -109,7 +113,7 @@ namespace NavisionStat.Tests
             var started = new ManualResetEventSlim();
             process.OutputDataReceived += (sender, e) =>
             {
-                if (e.Data == null) return;
+                if (e.Data == null || e.Data.StartsWith("Insert: ")) return;    // Monos RabbitMQ-provider skriver "Insert: ..." på stdout
                 lock (lines) lines.Add(e.Data);
                 if (e.Data.Contains("lytter")) started.Set();
             };

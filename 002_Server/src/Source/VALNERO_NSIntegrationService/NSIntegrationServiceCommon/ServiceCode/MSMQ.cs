@@ -106,6 +106,7 @@ namespace NSIntegrationServiceCommon.ServiceCode
         public String Receive(String correlationId)
         {
             Message msg = responseQueue.ReceiveByCorrelationId(correlationId, new TimeSpan(0, 0, 0, 0, this.timeout));
+            msg.BodyStream.Position = 0;
             StreamReader streamReader = new StreamReader(msg.BodyStream, Encoding.GetEncoding(this.receiveMsgEncoding));
             return (streamReader.ReadToEnd());
 
