@@ -25,6 +25,7 @@ namespace NavisionStat.Tests
         public RunningProgram Internal;
         public RunningProgram Nav;
         public RunningProgram Nas;
+        public RunningProgram External;
 
         public Services()
         {
@@ -32,6 +33,7 @@ namespace NavisionStat.Tests
             Internal = StartInternal();
             Nas = new RunningProgram("stubs/NavStandIn", "bin/NavStandIn.exe",
                 @"nas '.\private$\' ns2001onlinerequest1 ns2001onlinerequest2 ns2001batchrequest");
+            External = new RunningProgram("001_NavisionStatExternalIntegrationS", "bin/NavisionStatIntegrationService.exe", "");
         }
 
         public RunningProgram StartNav(string navUserKey)
@@ -83,6 +85,7 @@ namespace NavisionStat.Tests
             Internal.Dispose();
             Nav.Dispose();
             Nas.Dispose();
+            External.Dispose();
         }
 
         private static string FindRoot(string dir)

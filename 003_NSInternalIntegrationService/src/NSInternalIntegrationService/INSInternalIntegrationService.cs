@@ -5,7 +5,7 @@ namespace NSInternalIntegrationService
 	/// <summary>
 	/// The NSInternalIntegrationService
 	/// </summary>
-	[ServiceContract(Namespace = "http://www.talrenix.dk/NSInternalIntegrationService/2009/05/25",
+	[ServiceContract(Namespace = "http://contracts.example/NSInternalIntegrationService/2009/05/25",
 	                 Name = "INSInternalIntegrationService")]
 	public interface INSInternalIntegrationService
 	{

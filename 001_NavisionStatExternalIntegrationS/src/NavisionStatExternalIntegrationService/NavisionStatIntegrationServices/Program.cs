@@ -13,6 +13,10 @@ namespace NavisionStatIntegrationService
         public static void Main()
         {
             ServiceHost host = new ServiceHost(typeof(NavisionStatIntegrationServiceImpl));
+            foreach (var endpoint in host.Description.Endpoints)
+            {
+                endpoint.Behaviors.Add(new WindowsAuthenticationStandIn());    // IIS' Windows-godkendelse, se stubs/
+            }
             host.Open();
             foreach (var endpoint in host.Description.Endpoints)
             {
