@@ -38,6 +38,17 @@ namespace NavisionStat.Tests
         }
 
         [Fact]
+        public void ValidationErrorIsWrittenToTheValidationLog()
+        {
+            var stream = "urn:log-" + System.Guid.NewGuid();
+
+            Services.CallInternal(s => s.ValidateIntegrationDocument("<Other xmlns=\"" + stream + "\"/>"));
+
+            var log = Path.Combine(Services.Root, "003_NSInternalIntegrationService", "Log");
+            Assert.Contains(Directory.GetFiles(log, "ValidationLog_*.txt"), file => File.ReadAllText(file).Contains("Ugyldig datastrøm " + stream));
+        }
+
+        [Fact]
         public void Base64CallRoundTrips()
         {
             var answer = Services.CallInternal(s => s.ValidateIntegrationDocumentBase64(Base64.Encode(Services.Request("B-3", 1))));
