@@ -75,10 +75,6 @@ namespace NavStandIn
         {
             var listener = new HttpListener();
             listener.Prefixes.Add(prefix);
-            if (navUser != null)
-            {
-                listener.AuthenticationSchemes = AuthenticationSchemes.Basic;
-            }
             listener.Start();
             Console.WriteLine("NAV stand-in lytter på {0}", prefix);
             while (true)
@@ -99,10 +95,9 @@ namespace NavStandIn
 
         private static void Answer(HttpListenerContext context, string navUser, string navUserKey)
         {
-            var identity = context.User == null ? null : context.User.Identity as HttpListenerBasicIdentity;
-            if (navUser != null && (identity == null || identity.Name != navUser || identity.Password != navUserKey))
+            string credentials = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(navUser + ":" + navUserKey));
+            if (navUser != null && context.Request.Headers["Authorization"] != credentials)
             {
-                Console.WriteLine("401 {0}", context.Request.Url.AbsolutePath);
                 context.Request.InputStream.CopyTo(Stream.Null);
                 context.Response.StatusCode = 401;
                 context.Response.AddHeader("WWW-Authenticate", "Basic realm=\"NAV\"");
