@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.ServiceModel;
 using Xunit;
 
@@ -61,6 +62,7 @@ namespace NavisionStat.Tests
         public void NoAnswerWithinMSMQTimeOutGivesFault()
         {
             int line = services.Nas.Output.Length;
+            var filesBefore = Directory.GetFiles(Services.MessageTempFiles);
             Process.Start("kill", "-STOP " + services.Nas.Pid).WaitForExit();
             try
             {
@@ -72,6 +74,10 @@ namespace NavisionStat.Tests
                 Process.Start("kill", "-CONT " + services.Nas.Pid).WaitForExit();
             }
             Assert.EndsWith("MQ-6", services.Nas.Line(line));    // the late answer is written before other tests go on
+            foreach (var lateAnswer in Directory.GetFiles(Services.MessageTempFiles).Except(filesBefore))
+            {
+                File.Delete(lateAnswer);
+            }
         }
     }
 }
