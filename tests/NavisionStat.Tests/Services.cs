@@ -61,10 +61,10 @@ namespace NavisionStat.Tests
             return XDocument.Parse(answer).Root.Element(Ns + "Batch");
         }
 
-        public static T Call<TContract, T>(string address, Func<TContract, T> call)
+        public static T CallInternal<T>(Func<INSInternalIntegrationService, T> call)
         {
             var binding = new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue, ReaderQuotas = XmlDictionaryReaderQuotas.Max };
-            var factory = new ChannelFactory<TContract>(binding, address);
+            var factory = new ChannelFactory<INSInternalIntegrationService>(binding, InternalAddress);
             try
             {
                 return call(factory.CreateChannel());
@@ -73,11 +73,6 @@ namespace NavisionStat.Tests
             {
                 factory.Abort();
             }
-        }
-
-        public static T CallInternal<T>(Func<INSInternalIntegrationService, T> call)
-        {
-            return Call(InternalAddress, call);
         }
 
         public void Dispose()
