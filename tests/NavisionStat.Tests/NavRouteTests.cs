@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using NSIntegrationServiceCommon.Common;
+using NSIntegrationServiceCommon.DataAccess;
 using Xunit;
 
 namespace NavisionStat.Tests
@@ -72,6 +75,14 @@ namespace NavisionStat.Tests
 
             Assert.Equal("VALIDATION ERROR", (string)batch.Attribute("Status"));
             Assert.EndsWith("NAV-7", services.Nav.Line(line));
+        }
+
+        [Fact]
+        public void NavCredentialsAreNotSentOverPlainHttp()
+        {
+            var nav = new NAVService(new ServiceConfig(), new ServiceLogging(), true, "navuser", "navkey") { Timeout = 5000 };
+
+            Assert.Throws<ArgumentException>(() => nav.InvokeNavisionStat("http://127.0.0.1:8092/NAV1/WS/GISWSInterface", Services.Request("NAV-10", 1), false, false));
         }
 
         [Fact]

@@ -38,7 +38,7 @@ namespace NavisionStat.Tests
 
         public RunningProgram StartNav(string navUserKey)
         {
-            return new RunningProgram("stubs/NavStandIn", "bin/NavStandIn.exe", "nav http://127.0.0.1:8092/ navuser " + navUserKey);
+            return new RunningProgram("stubs/NavStandIn", "bin/NavStandIn.exe", "nav https://127.0.0.1:8092/ navuser " + navUserKey);
         }
 
         public RunningProgram StartInternal()

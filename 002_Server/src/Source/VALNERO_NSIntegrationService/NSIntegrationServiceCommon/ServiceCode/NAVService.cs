@@ -74,6 +74,7 @@ namespace NSIntegrationServiceCommon.DataAccess
             }
             else
             {
+                binding.Security.Mode = BasicHttpSecurityMode.Transport;
                 binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
             }
 
