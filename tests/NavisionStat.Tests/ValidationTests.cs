@@ -57,6 +57,20 @@ namespace NavisionStat.Tests
         }
 
         [Fact]
+        public void StreamBuiltWithoutSettingsUsesTheApplicationsSchemaList()
+        {
+            var stream = new GenericDataStreamManager(Services.Request("B-6", 1));
+            var logging = new ServiceLogging(true);
+
+            stream.ValidateDataStream();
+            stream.LogDataStreamData(logging, "datastream");
+
+            var schemaList = new ServiceConfig().SchemaFileListConfigFileFullPath;    // the tests' folder has none
+            Assert.Contains(schemaList, stream.ValidateErrorMessage);
+            Assert.Contains("DataList: " + schemaList, logging.GetAllMessages);
+        }
+
+        [Fact]
         public void HttpSchemaImportIsResolvedToTheLocalCachedCopy()
         {
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;

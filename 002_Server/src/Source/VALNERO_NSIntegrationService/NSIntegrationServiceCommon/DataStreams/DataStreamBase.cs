@@ -21,11 +21,13 @@ namespace NSIntegrationServiceCommon.DataStreams
         
         public DataStreamBase() 
         { 
+            Settings = new ServiceConfig();
         }
 
         public DataStreamBase(String xmlStringDataStream)
         {
             XDocumentDataStream = XDocument.Parse(xmlStringDataStream);
+            Settings = new ServiceConfig();
             GetRootNameSpace();
         }
         public DataStreamBase(String xmlStringDataStream, ServiceConfig settings)
@@ -37,6 +39,7 @@ namespace NSIntegrationServiceCommon.DataStreams
         public DataStreamBase(XDocument xmlXDocumentDataStream)
         {
             XDocumentDataStream = xmlXDocumentDataStream;
+            Settings = new ServiceConfig();
             GetRootNameSpace();
         }
         public DataStreamBase(XDocument xmlXDocumentDataStream, ServiceConfig settings)
