@@ -76,6 +76,15 @@ namespace NavisionStat.Tests
         }
 
         [Fact]
+        public void SettingsThatCannotBeReadGiveFaultNamingThem()
+        {
+            var answer = OutsideBin.Call("001_NavisionStatExternalIntegrationS", "NavisionStatIntegrationService",
+                "NavisionStatIntegrationService.NavisionStatIntegrationServiceImpl", "InvokeNavisionStatIntegration", "1001", "ja", Services.Request("EXT-2", 1));
+
+            Assert.StartsWith("FaultException: WS='' Fejl='ServiceConfig: ", answer);
+        }
+
+        [Fact]
         public void UnreachableInternalServiceGivesClientError()
         {
             services.Internal.Dispose();

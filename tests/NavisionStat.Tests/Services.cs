@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.ServiceModel;
 using System.Threading;
 using System.Xml;
@@ -146,6 +148,48 @@ namespace NavisionStat.Tests
                 process.Kill();
             }
             process.WaitForExit();
+        }
+    }
+
+    /// <summary>A service's operation called in a copy of its bin folder, outside any bin folder, where ServiceConfig finds no application folder.</summary>
+    public static class OutsideBin
+    {
+        /// <summary>The operation's answer, or its exception's type and message.</summary>
+        public static string Call(string folder, string assembly, string type, string operation, params string[] arguments)
+        {
+            var copy = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            foreach (var file in Directory.GetFiles(Path.Combine(Services.Root, folder, "bin")).Concat(new[] { typeof(OutsideBin).Assembly.Location }))
+            {
+                File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
+            }
+            var domain = AppDomain.CreateDomain("OutsideBin", null, new AppDomainSetup { ApplicationBase = copy });
+            try
+            {
+                domain.SetData("call", new[] { assembly, type, operation }.Concat(arguments).ToArray());
+                domain.DoCallBack(CallInCurrentDomain);
+                return (string)domain.GetData("answer");
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                Directory.Delete(copy, true);
+            }
+        }
+
+        private static void CallInCurrentDomain()
+        {
+            var call = (string[])AppDomain.CurrentDomain.GetData("call");
+            var service = Activator.CreateInstance(Assembly.Load(call[0]).GetType(call[1], true));
+            string answer;
+            try
+            {
+                answer = (string)service.GetType().GetMethod(call[2]).Invoke(service, call.Skip(3).ToArray<object>());
+            }
+            catch (TargetInvocationException e)
+            {
+                answer = e.InnerException.GetType().Name + ": " + e.InnerException.Message;
+            }
+            AppDomain.CurrentDomain.SetData("answer", answer);
         }
     }
 

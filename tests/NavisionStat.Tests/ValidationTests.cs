@@ -57,6 +57,17 @@ namespace NavisionStat.Tests
         }
 
         [Fact]
+        public void SettingsThatCannotBeReadAreAnsweredWithValidationError()
+        {
+            var answer = OutsideBin.Call("003_NSInternalIntegrationService", "NSInternalIntegrationService",
+                "NSInternalIntegrationService.NSInternalIntegrationServiceImpl", "ValidateIntegrationDocument", Services.Request("B-5", 1));
+
+            var batch = Services.Batch(answer);
+            Assert.Equal("VALIDATION ERROR", (string)batch.Attribute("Status"));
+            Assert.StartsWith("ServiceConfig: ", (string)batch.Attribute("ErrorMessage"));
+        }
+
+        [Fact]
         public void StreamBuiltWithoutSettingsUsesTheApplicationsSchemaList()
         {
             var stream = new GenericDataStreamManager(Services.Request("B-6", 1));

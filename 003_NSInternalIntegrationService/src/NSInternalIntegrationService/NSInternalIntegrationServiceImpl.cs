@@ -134,15 +134,15 @@ namespace NSInternalIntegrationService
 			catch (Exception x)
 			{
 				ValidationOK = false;
-				serviceLogging.LogMessageError(x.Message);
+				serviceLogging?.LogMessageError(x.Message);
 				validationResponse = new IntegrationServiceResponseManager().GetIntegrationServiceResponseAsString("VALIDATION ERROR",
 				                                                                                                    x.Message);
 			}
 			finally
 			{
-				serviceLogging.LogMessageEndTimeStamp();
+				serviceLogging?.LogMessageEndTimeStamp();
 
-				if ((ValidationOK == false && serviceConfig.ErrorLogging == true) || serviceConfig.TraceLogging == true)
+				if (serviceLogging != null && ((ValidationOK == false && serviceConfig.ErrorLogging == true) || serviceConfig.TraceLogging == true))
 				{
 					new WriteLogging().WriteDataToFile("ValidationLog", "txt", serviceLogging.GetAllMessages, serviceConfig.LogFilesFolderFullPath);
 				}

@@ -60,15 +60,15 @@ namespace NavisionStatIntegrationService
             catch (Exception ex)
             {
                 result = false;
-                logging.LogMessageError(ex.Message);
-                response = string.Format("WS='{0}' Fejl='{1}'", settings.WSApplicationDirectory, ex.Message);
+                logging?.LogMessageError(ex.Message);
+                response = string.Format("WS='{0}' Fejl='{1}'", settings?.WSApplicationDirectory, ex.Message);
                 // Uventet fejl og oplysning om værdier til support, og fejl til BC System/integrationsautomatik
                 throw new FaultException(response, new FaultCode(string.Format("NavisionStatIntegrationService.InvokeNavisionStatIntegration()")));
             }
             finally
             {
-                logging.LogMessageEndTimeStamp();
-                if ((!result && settings.ErrorLogging) || settings.TraceLogging)
+                logging?.LogMessageEndTimeStamp();
+                if (logging != null && ((!result && settings.ErrorLogging) || settings.TraceLogging))
                     new NSIntegrationServiceCommon.Common.WriteLogging().WriteDataToFile("ServiceLog", "txt", logging.GetAllMessages, settings.LogFilesFolderFullPath);
             }
             return response;
