@@ -52,7 +52,10 @@ namespace NavisionStatIntegrationService.WSClients
                 {
                     if (proxy != null)
                     {
-                        proxy.Close();
+                        if (proxy.State == CommunicationState.Faulted)
+                            proxy.Abort();
+                        else
+                            proxy.Close();
                     }
                 }
                 catch (Exception ex)
