@@ -1,9 +1,9 @@
 #!/usr/bin/env bash
 # STAND-IN: NAV's own server certificate can't be had here. Makes a self-signed certificate for 127.0.0.1, gives it
-# to Mono's HttpListener for the NAV stand-in's HTTPS port (default 8092) and adds it to the user's Mono trust store,
+# to Mono's HttpListener for the NAV stand-in's HTTPS port 8092 and adds it to the user's Mono trust store,
 # so that the internal service calls the stand-in over HTTPS as it calls NAV. Does nothing once it is there.
 set -euo pipefail
-port="${1:-8092}"
+port=8092
 dir="${XDG_CONFIG_HOME:-$HOME/.config}/.mono/httplistener"
 [ -f "$dir/$port.cer" ] && exit 0
 
