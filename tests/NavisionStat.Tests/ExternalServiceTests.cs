@@ -78,7 +78,7 @@ namespace NavisionStat.Tests
         [Fact]
         public void SettingsThatCannotBeReadGiveFaultNamingThem()
         {
-            var answer = OutsideBin.Call("001_NavisionStatExternalIntegrationS", "NavisionStatIntegrationService",
+            var answer = OutsideBin.Call("NavisionStatIntegrationService", "NavisionStatIntegrationService",
                 "NavisionStatIntegrationService.NavisionStatIntegrationServiceImpl", "InvokeNavisionStatIntegration", "1001", "ja", Services.Request("EXT-2", 1));
 
             Assert.StartsWith("FaultException: WS='' Fejl='ServiceConfig: ", answer);

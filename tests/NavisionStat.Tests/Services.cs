@@ -35,7 +35,7 @@ namespace NavisionStat.Tests
             Internal = StartInternal();
             Nas = new RunningProgram("stubs/NavStandIn", "bin/NavStandIn.exe",
                 @"nas '.\private$\' ns2001onlinerequest1 ns2001onlinerequest2 ns2001batchrequest");
-            External = new RunningProgram("001_NavisionStatExternalIntegrationS", "bin/NavisionStatIntegrationService.exe", "");
+            External = new RunningProgram("NavisionStatIntegrationService", "bin/NavisionStatIntegrationService.exe", "");
         }
 
         public RunningProgram StartNav(string navUserKey)
@@ -45,7 +45,7 @@ namespace NavisionStat.Tests
 
         public RunningProgram StartInternal()
         {
-            return new RunningProgram("003_NSInternalIntegrationService", "bin/NSInternalIntegrationService.exe", "");
+            return new RunningProgram("NSInternalIntegrationService", "bin/NSInternalIntegrationService.exe", "");
         }
 
         public static string Request(string batchId, int transactions)

@@ -44,7 +44,7 @@ namespace NavisionStat.Tests
 
             Services.CallInternal(s => s.ValidateIntegrationDocument("<Other xmlns=\"" + stream + "\"/>"));
 
-            var log = Path.Combine(Services.Root, "003_NSInternalIntegrationService", "Log");
+            var log = Path.Combine(Services.Root, "NSInternalIntegrationService", "Log");
             Assert.Contains(Directory.GetFiles(log, "ValidationLog_*.txt"), file => File.ReadAllText(file).Contains("Ugyldig datastrøm " + stream));
         }
 
@@ -59,7 +59,7 @@ namespace NavisionStat.Tests
         [Fact]
         public void SettingsThatCannotBeReadAreAnsweredWithValidationError()
         {
-            var answer = OutsideBin.Call("003_NSInternalIntegrationService", "NSInternalIntegrationService",
+            var answer = OutsideBin.Call("NSInternalIntegrationService", "NSInternalIntegrationService",
                 "NSInternalIntegrationService.NSInternalIntegrationServiceImpl", "ValidateIntegrationDocument", Services.Request("B-5", 1));
 
             var batch = Services.Batch(answer);
