@@ -85,7 +85,7 @@ namespace NavisionStat.Tests
         public void HttpSchemaImportIsResolvedToTheLocalCachedCopy()
         {
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-            var settings = new ServiceConfig { XmlScmemasFolderFullPath = folder, SchemaFileListConfigFileFullPath = Path.Combine(folder, "SchemaFiles.config") };
+            var settings = new ServiceConfig { XmlSchemasFolderFullPath = folder, SchemaFileListConfigFileFullPath = Path.Combine(folder, "SchemaFiles.config") };
             File.WriteAllText(settings.SchemaFileListConfigFileFullPath,
                 "<list><schemaFiles><schemaFile><dataStreamRootName>Main</dataStreamRootName><dataStreamNameSpace>urn:main</dataStreamNameSpace>" +
                 "<schemaFileName>Main.xsd</schemaFileName></schemaFile></schemaFiles></list>");

@@ -13,7 +13,7 @@ namespace NSIntegrationServiceCommon.Common
         public string CompanyEndpointListConfigFileFullPath;
         public string SchemaFileListConfigFileFullPath;
         public string LogFilesFolderFullPath;
-        public string XmlScmemasFolderFullPath;
+        public string XmlSchemasFolderFullPath;
         public string MessageTempFiles;                     // Stores Message file temporarily message before sendin
         public bool CollectLoggingData;
         public string QueuePath;
@@ -53,8 +53,8 @@ namespace NSIntegrationServiceCommon.Common
                 CompanyQueueListConfigFileFullPath = Path.Combine(WSApplicationDirectory, @"ServiceLists.config");
                 CompanyEndpointListConfigFileFullPath = Path.Combine(WSApplicationDirectory, @"ServiceLists.config");
                 LogFilesFolderFullPath = Path.Combine(WSApplicationDirectory, @"Log");
-                XmlScmemasFolderFullPath = Path.Combine(WSApplicationDirectory, "xml", "schemas");
-                SchemaFileListConfigFileFullPath = Path.Combine(XmlScmemasFolderFullPath, @"SchemaFiles.config");
+                XmlSchemasFolderFullPath = Path.Combine(WSApplicationDirectory, "xml", "schemas");
+                SchemaFileListConfigFileFullPath = Path.Combine(XmlSchemasFolderFullPath, @"SchemaFiles.config");
 
                 NameValueCollection appSetting = ConfigurationManager.AppSettings;
                 string keyToProcess = string.Empty;
@@ -127,7 +127,7 @@ namespace NSIntegrationServiceCommon.Common
                 "CompanyEndpointListConfigFileFullPath=" + CompanyEndpointListConfigFileFullPath + Environment.NewLine +
                 "SchemaFileListConfigFileFullPath=" + SchemaFileListConfigFileFullPath + Environment.NewLine +
                 "LogFilesFolderFullPath=" + LogFilesFolderFullPath + Environment.NewLine +
-                "XmlScmemasFolderFullPath=" + XmlScmemasFolderFullPath + Environment.NewLine +
+                "XmlSchemasFolderFullPath=" + XmlSchemasFolderFullPath + Environment.NewLine +
                 "QueuePath=" + QueuePath + Environment.NewLine +
                 "MessageLabelText=" + MessageLabelText + Environment.NewLine +
                 "SendEncoding=" + SendEncoding + Environment.NewLine +

@@ -68,10 +68,10 @@ namespace NSIntegrationServiceCommon.DataStreams
                 {
                     throw new System.ApplicationException(string.Format("Ugyldig datastrøm {0}.{1}.", DataStreamNameSpaceName, DataStreamRootName));
                 }
-                SkemaFileFullPath = Path.Combine(Settings.XmlScmemasFolderFullPath, schemaFileInfo.schemaFileName);
+                SkemaFileFullPath = Path.Combine(Settings.XmlSchemasFolderFullPath, schemaFileInfo.schemaFileName);
                 if (!File.Exists(SkemaFileFullPath)) { throw new System.ApplicationException(string.Format("XmlSchemaFile findes ikke ({0}).", SkemaFileFullPath)); }
 
-                TALRENIXXmlResolver xr = new TALRENIXXmlResolver(Settings.XmlScmemasFolderFullPath);
+                TALRENIXXmlResolver xr = new TALRENIXXmlResolver(Settings.XmlSchemasFolderFullPath);
                 XmlSchemaSet xsc = new XmlSchemaSet();
                 xsc.XmlResolver = xr;
                 xsc.Add(null, System.Xml.XmlReader.Create(SkemaFileFullPath));
