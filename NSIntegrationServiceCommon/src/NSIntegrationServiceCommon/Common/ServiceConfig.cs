@@ -44,12 +44,12 @@ namespace NSIntegrationServiceCommon.Common
             try
             {
                 string localDir = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
-                string testBaseDir = localDir.Substring(0, localDir.LastIndexOf(Path.DirectorySeparatorChar + "bin"));
-                if (testBaseDir.StartsWith(@"file:\"))
+                string baseDir = localDir.Substring(0, localDir.LastIndexOf(Path.DirectorySeparatorChar + "bin"));
+                if (baseDir.StartsWith(@"file:\"))
                 {
-                    testBaseDir = testBaseDir.Substring(6);
+                    baseDir = baseDir.Substring(6);
                 }
-                WSApplicationDirectory = testBaseDir;
+                WSApplicationDirectory = baseDir;
                 CompanyQueueListConfigFileFullPath = Path.Combine(WSApplicationDirectory, @"ServiceLists.config");
                 CompanyEndpointListConfigFileFullPath = Path.Combine(WSApplicationDirectory, @"ServiceLists.config");
                 LogFilesFolderFullPath = Path.Combine(WSApplicationDirectory, @"Log");
