@@ -50,53 +50,53 @@ namespace NSIntegrationServiceCommon.Common
                     baseDir = baseDir.Substring(6);
                 }
                 WSApplicationDirectory = baseDir;
-                CompanyQueueListConfigFileFullPath = Path.Combine(WSApplicationDirectory, @"ServiceLists.config");
-                CompanyEndpointListConfigFileFullPath = Path.Combine(WSApplicationDirectory, @"ServiceLists.config");
-                LogFilesFolderFullPath = Path.Combine(WSApplicationDirectory, @"Log");
+                CompanyQueueListConfigFileFullPath = Path.Combine(WSApplicationDirectory, ConfigConstants.CompanyQueueListConfigFileName);
+                CompanyEndpointListConfigFileFullPath = Path.Combine(WSApplicationDirectory, ConfigConstants.CompanyEndpointListConfigFileName);
+                LogFilesFolderFullPath = Path.Combine(WSApplicationDirectory, ConfigConstants.LogFilesFolder);
                 XmlSchemasFolderFullPath = Path.Combine(WSApplicationDirectory, "xml", "schemas");
-                SchemaFileListConfigFileFullPath = Path.Combine(XmlSchemasFolderFullPath, @"SchemaFiles.config");
+                SchemaFileListConfigFileFullPath = Path.Combine(XmlSchemasFolderFullPath, ConfigConstants.SchemaFileListConfigFileName);
 
                 NameValueCollection appSetting = ConfigurationManager.AppSettings;
                 string keyToProcess = string.Empty;
                 for (int k = 0; k < appSetting.Count; k++)
                 {
                     keyToProcess = appSetting.GetKey(k).ToLower();
-                    if (keyToProcess == "QueuePath".ToLower())
+                    if (keyToProcess == ConfigConstants.AppSettingsKeyQueuePath.ToLower())
                     {
                         QueuePath = appSetting[k];
                     }
-                    else if (keyToProcess == "MessageLabelText".ToLower())
+                    else if (keyToProcess == ConfigConstants.AppSettingsKeyMessageLabelText.ToLower())
                     {
                         MessageLabelText = appSetting[k];
                     }
-                    else if (keyToProcess == "SendEncoding".ToLower())
+                    else if (keyToProcess == ConfigConstants.AppSettingsKeySendEncoding.ToLower())
                     {
                         SendEncoding = appSetting[k];
                     }
-                    else if (keyToProcess == "ReceiveEncoding".ToLower())
+                    else if (keyToProcess == ConfigConstants.AppSettingsKeyReceiveEncoding.ToLower())
                     {
                         ReceiveEncoding = appSetting[k];
                     }
-                    else if (keyToProcess == "MSMQTimeOut".ToLower())
+                    else if (keyToProcess == ConfigConstants.AppSettingsKeyMSMQTimeOut.ToLower())
                     {
                         if (!int.TryParse(appSetting[k], out MSMQTimeOut))
                         {
                             MSMQTimeOut = 0;
                         }
                     }
-                    else if (keyToProcess == "TraceLogging".ToLower())
+                    else if (keyToProcess == ConfigConstants.AppSettingsTraceLogging.ToLower())
                     {
                         TraceLogging = convert(appSetting[k]);
                     }
-                    else if (keyToProcess == "ErrorLogging".ToLower())
+                    else if (keyToProcess == ConfigConstants.AppSettingsErrorLogging.ToLower())
                     {
                         ErrorLogging = convert(appSetting[k]);
                     }
-                    else if (keyToProcess == "DatastreamLogging".ToLower())
+                    else if (keyToProcess == ConfigConstants.AppSettingsDatastreamLogging.ToLower())
                     {
                         DatastreamLogging = convert(appSetting[k]);
                     }
-                    else if (keyToProcess == "MessageTempFiles".ToLower())
+                    else if (keyToProcess == ConfigConstants.AppSettingsMessageTempFiles.ToLower())
                     {
                         MessageTempFiles = appSetting[k];
                         if (!MessageTempFiles.EndsWith(Path.DirectorySeparatorChar.ToString()))
