@@ -113,7 +113,7 @@ namespace NSIntegrationServiceCommon.DataAccess
         {
             bool foundNextQueueNumber = false;
             CompanyQueue returnCompanyQueue = null;
-            if (currentQueueNumber == -1)
+            if (currentQueueNumber == ConfigConstants.QueueMinimumQueueNumber)
             {
                 returnCompanyQueue = GetMinimumQueueNumberInList();
             }
@@ -140,11 +140,11 @@ namespace NSIntegrationServiceCommon.DataAccess
         // but with a minimum Queue Number, this will the start position for the Load Balance.
         public CompanyQueue GetMinimumQueueNumberInList()
         {
-            int minimumQueueNumber = -1;
+            int minimumQueueNumber = ConfigConstants.QueueMinimumQueueNumber;
             CompanyQueue returnCompanyQueue = null;
             foreach (CompanyQueue queue in this)
             {
-                if (queue.queueNumber < minimumQueueNumber || minimumQueueNumber == -1)
+                if (queue.queueNumber < minimumQueueNumber || minimumQueueNumber == ConfigConstants.QueueMinimumQueueNumber)
                 {
                     minimumQueueNumber = queue.queueNumber;
                     returnCompanyQueue = queue;

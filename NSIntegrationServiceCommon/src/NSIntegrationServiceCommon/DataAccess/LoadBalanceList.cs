@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
+using NSIntegrationServiceCommon.Common;
 
 namespace NSIntegrationServiceCommon.DataAccess
 {
@@ -11,7 +12,7 @@ namespace NSIntegrationServiceCommon.DataAccess
 
         public int GetQueueNumberByCompanyIdentifierAndType(string companyIdentifier, string queueType)
         {
-            int currentQueueNumber = -1;
+            int currentQueueNumber = ConfigConstants.QueueMinimumQueueNumber;
             foreach (LoadBalance queue in this)
             {
                 if (queue.companyIdentifier == companyIdentifier && queue.queueType == queueType)
@@ -25,7 +26,7 @@ namespace NSIntegrationServiceCommon.DataAccess
 
         public int GetQueueNumberByCompanyIdentifier(string companyIdentifier)
         {
-            int currentQueueNumber = -1;
+            int currentQueueNumber = ConfigConstants.QueueMinimumQueueNumber;
             foreach (LoadBalance queue in this)
             {
                 if (queue.companyIdentifier == companyIdentifier)
