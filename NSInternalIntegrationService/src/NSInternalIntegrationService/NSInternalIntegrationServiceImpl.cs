@@ -83,7 +83,7 @@ namespace NSInternalIntegrationService
 				var integrationOutbound = xdoc.Element(ns + "NavisionStatIntegrationOutbound");
 				var batch = integrationOutbound.Element(ns + "Batch");
 				var batchStatus = batch.Attribute("Status").Value;
-				if (batchStatus.Equals("OK"))
+				if (batchStatus.Equals(ConfigConstants.IntegrationServiceResponseStatusOK))
 					return null;
 
 				return returnValue;
@@ -128,14 +128,14 @@ namespace NSInternalIntegrationService
 			catch (ValidatingException x)
 			{
 				ValidationOK = false;
-				validationResponse = new IntegrationServiceResponseManager().GetIntegrationServiceResponseAsString("VALIDATION ERROR",
+				validationResponse = new IntegrationServiceResponseManager().GetIntegrationServiceResponseAsString(ConfigConstants.IntegrationServiceResponseStatusError,
 				                                                                                                    x.Message);
 			}
 			catch (Exception x)
 			{
 				ValidationOK = false;
 				serviceLogging?.LogMessageError(x.Message);
-				validationResponse = new IntegrationServiceResponseManager().GetIntegrationServiceResponseAsString("VALIDATION ERROR",
+				validationResponse = new IntegrationServiceResponseManager().GetIntegrationServiceResponseAsString(ConfigConstants.IntegrationServiceResponseStatusError,
 				                                                                                                    x.Message);
 			}
 			finally

@@ -1,3 +1,4 @@
+using NSIntegrationServiceCommon.Common;
 using System;
 using System.Xml.Linq;
 
@@ -32,7 +33,7 @@ namespace NSIntegrationServiceCommon.DataStreams
 
                 XNamespace xmlns = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
                 xOut = new XDocument(
-                    new XDeclaration("1.0", "utf-8", "yes"),
+                    new XDeclaration(ConfigConstants.XDeclarationVersion, ConfigConstants.XDeclarationEncoding, ConfigConstants.XDeclarationStandalone),
                            new XElement(xmlns + "NavisionStatIntegrationOutbound",
                             new XElement(xmlns + "Batch",
                             new XAttribute("SenderSystem", ""),

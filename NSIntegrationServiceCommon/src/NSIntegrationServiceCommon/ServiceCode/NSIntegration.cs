@@ -33,11 +33,11 @@ namespace NSIntegrationServiceCommon.ServiceCode
 
                 if (ConvertToBool.IsStringTrue(immediateExecuting))
                 {
-                    queueTypeData = "online";
+                    queueTypeData = ConfigConstants.QueueTypeOnline;
                 }
                 else
                 {
-                    queueTypeData = "batch";
+                    queueTypeData = ConfigConstants.QueueTypeBatch;
                 }
 
                 // Check for service Url setup
@@ -144,7 +144,7 @@ namespace NSIntegrationServiceCommon.ServiceCode
                         XNamespace soapenv = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
 
                         return new XDocument(
-                        new XDeclaration("1.0", "utf-8", "yes"),
+                        new XDeclaration(ConfigConstants.XDeclarationVersion, ConfigConstants.XDeclarationEncoding, ConfigConstants.XDeclarationStandalone),
                                new XElement(soapenv + "NavisionStatIntegrationOutbound",
                                 new XElement(soapenv + "Batch",
                                 new XAttribute("SenderSystem", ""),
@@ -186,7 +186,7 @@ namespace NSIntegrationServiceCommon.ServiceCode
                             XNamespace soapenv = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
 
                             return new XDocument(
-                                new XDeclaration("1.0", "utf-8", "yes"),
+                                new XDeclaration(ConfigConstants.XDeclarationVersion, ConfigConstants.XDeclarationEncoding, ConfigConstants.XDeclarationStandalone),
                                 new XElement(soapenv + "NavisionStatIntegrationOutbound",
                                     new XElement(soapenv + "Batch",
                                     new XAttribute("SenderSystem", ""),

@@ -34,7 +34,7 @@ namespace NSIntegrationServiceCommon.ServiceCode
                     throw new ValidatingException(gdsm.ValidateErrorMessage);
                 }
 
-                rValue = new IntegrationServiceResponseManager().GetIntegrationServiceResponseAsString("OK", String.Empty);
+                rValue = new IntegrationServiceResponseManager().GetIntegrationServiceResponseAsString(ConfigConstants.IntegrationServiceResponseStatusOK, String.Empty);
                 gdsm.LogDataStreamData(loggings, "xmlDocumnet datastream");
 
             }
