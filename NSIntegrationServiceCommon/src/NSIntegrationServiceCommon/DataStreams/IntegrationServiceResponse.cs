@@ -17,7 +17,6 @@ namespace NSIntegrationServiceCommon.DataStreams
 
         public XDocument GetIntegrationServiceResponseAsXDocument(String statusText, String messageText)
         {
-            XNamespace soapenv = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
             XDocument xOut;
             String em = String.Empty;
 

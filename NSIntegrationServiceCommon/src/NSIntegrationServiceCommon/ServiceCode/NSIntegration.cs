@@ -141,12 +141,12 @@ namespace NSIntegrationServiceCommon.ServiceCode
                         loggings.LogMessageTimeStamp("Response kunne ikke modtages fra Navision Stat - danner std exception response: ");
                         loggings.LogMessage(e.Message);
 
-                        XNamespace soapenv = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
+                        XNamespace xmlns = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
 
                         return new XDocument(
                         new XDeclaration(ConfigConstants.XDeclarationVersion, ConfigConstants.XDeclarationEncoding, ConfigConstants.XDeclarationStandalone),
-                               new XElement(soapenv + "NavisionStatIntegrationOutbound",
-                                new XElement(soapenv + "Batch",
+                               new XElement(xmlns + "NavisionStatIntegrationOutbound",
+                                new XElement(xmlns + "Batch",
                                 new XAttribute("SenderSystem", ""),
                                 new XAttribute("SenderSystemBatchID", ""),
                                 new XAttribute("Status", "Fejl"),
@@ -183,12 +183,12 @@ namespace NSIntegrationServiceCommon.ServiceCode
                         }
                         catch (System.Exception e)
                         {
-                            XNamespace soapenv = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
+                            XNamespace xmlns = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
 
                             return new XDocument(
                                 new XDeclaration(ConfigConstants.XDeclarationVersion, ConfigConstants.XDeclarationEncoding, ConfigConstants.XDeclarationStandalone),
-                                new XElement(soapenv + "NavisionStatIntegrationOutbound",
-                                    new XElement(soapenv + "Batch",
+                                new XElement(xmlns + "NavisionStatIntegrationOutbound",
+                                    new XElement(xmlns + "Batch",
                                     new XAttribute("SenderSystem", ""),
                                     new XAttribute("SenderSystemBatchID", ""),
                                     new XAttribute("Status", "Fejl"),
