@@ -18,17 +18,17 @@ namespace NSIntegrationServiceCommon.DataStreams
         public XDocument GetIntegrationServiceResponseAsXDocument(String statusText, String messageText)
         {
             XDocument xOut;
-            String em = String.Empty;
+            String errorMessage = String.Empty;
 
             try
             {
                 if (messageText.Length > 0)
                 {
-                    Int32 ss = messageText.Length;
-                    if (ss > 1024) { ss = 1024; }
-                    em = messageText.Substring(0, ss);
+                    Int32 length = messageText.Length;
+                    if (length > 1024) { length = 1024; }
+                    errorMessage = messageText.Substring(0, length);
                 }
-                else { em = messageText; }
+                else { errorMessage = messageText; }
 
                 XNamespace xmlns = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
                 xOut = new XDocument(
@@ -43,7 +43,7 @@ namespace NSIntegrationServiceCommon.DataStreams
                             new XAttribute("NoOfTransactions", "0"),
                             new XAttribute("NoOfProcessedTransactions", "0"),
                             new XAttribute("NoOfFailedTransactions", "0"),
-                            new XAttribute("ErrorMessage", em)
+                            new XAttribute("ErrorMessage", errorMessage)
                             )));
             }
             catch (Exception e)
