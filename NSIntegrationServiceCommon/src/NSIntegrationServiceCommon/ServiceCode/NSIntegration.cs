@@ -22,7 +22,6 @@ namespace NSIntegrationServiceCommon.ServiceCode
         public String InvokeNSIntegration(String companyIdentifier, String immediateExecuting, String NSRequest, ServiceConfig settings, ServiceLogging loggings)
         {
             String NSResponse = String.Empty;
-            string queueName = string.Empty;
             string queueTypeData = String.Empty;
             CompanyQueue companyQueue = null;
             bool hasServiceUrlSetup = false;

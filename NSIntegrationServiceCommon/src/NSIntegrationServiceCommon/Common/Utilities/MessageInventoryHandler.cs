@@ -11,11 +11,9 @@ namespace NSIntegrationServiceCommon.Common.Utilities
         }
 
         
-        public static string LoadMessage(string key, ServiceConfig settings)
+        public static string LoadMessage(string fileName, ServiceConfig settings)
         {
-            string fileName = key;
-
-            StreamReader sr = new StreamReader(key);
+            StreamReader sr = new StreamReader(fileName);
             string message = sr.ReadToEnd();
             sr.Close();
             File.Delete(fileName);
