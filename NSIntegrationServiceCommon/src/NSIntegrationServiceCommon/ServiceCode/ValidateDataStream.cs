@@ -8,7 +8,7 @@ namespace NSIntegrationServiceCommon.ServiceCode
     {
         public ValidateDataStream() { }
 
-        public String InvokeValidateDataStream(String xmlDocumnet, ServiceConfig settings, ServiceLogging loggings)
+        public String InvokeValidateDataStream(String xmlDocument, ServiceConfig settings, ServiceLogging loggings)
         {
             String rValue = String.Empty; 
             GenericDataStreamManager gdsm = null;
@@ -18,17 +18,17 @@ namespace NSIntegrationServiceCommon.ServiceCode
                 loggings.LogMessageStart("InvokeValidateDataStream()");
                 if (settings.DatastreamLogging)
                 {
-                    new WriteLogging().WriteDataToFile("xmlDocumnet", "xml", xmlDocumnet, settings.LogFilesFolderFullPath);
+                    new WriteLogging().WriteDataToFile("xmlDocumnet", "xml", xmlDocument, settings.LogFilesFolderFullPath);
                 }
 
-                gdsm = new GenericDataStreamManager(xmlDocumnet, settings);
+                gdsm = new GenericDataStreamManager(xmlDocument, settings);
                 loggings.LogMessage(string.Format("InvokeValidateDataStream(): nameSpace='{0}' rootName='{1}'", gdsm.DataStreamNameSpaceName,gdsm.DataStreamRootName));
 
                 if (!gdsm.ValidateDataStream())
                 {
                     if (settings.ErrorLogging && !settings.DatastreamLogging)
                     {
-                        new WriteLogging().WriteDataToFile("xmlDocumnet", "xml", xmlDocumnet, settings.LogFilesFolderFullPath);
+                        new WriteLogging().WriteDataToFile("xmlDocumnet", "xml", xmlDocument, settings.LogFilesFolderFullPath);
                     }
 
                     throw new ValidatingException(gdsm.ValidateErrorMessage);
