@@ -45,10 +45,10 @@ namespace NSIntegrationServiceCommon.Common
                     File.Delete(logFilesFileFullPath);
                 }
 
-                using (StreamWriter File = System.IO.File.CreateText(logFilesFileFullPath))
+                using (StreamWriter writer = File.CreateText(logFilesFileFullPath))
                 {
-                    File.WriteLine(dataContent);
-                    File.Close();
+                    writer.WriteLine(dataContent);
+                    writer.Close();
                 }
             }
             catch
