@@ -7,7 +7,7 @@ namespace NSIntegrationServiceCommon.Common
     public class ServiceLogging
     {
         private bool DoLogging;
-        private int IndentLevel;
+        private int IndentSize;
         private char IndentChar;
         private int CurrentIndentLevel;
         public string IndentString;
@@ -28,7 +28,7 @@ namespace NSIntegrationServiceCommon.Common
         private void InitServiceLogging()
         {
             DoLogging = false;
-            IndentLevel = 2;
+            IndentSize = 2;
             CurrentIndentLevel = 0;
             IndentChar = ' ';
             IndentString = string.Empty;
@@ -120,7 +120,7 @@ namespace NSIntegrationServiceCommon.Common
 
             CurrentIndentLevel++;
 
-            for (int i = 0; i < IndentLevel * CurrentIndentLevel; i++)
+            for (int i = 0; i < IndentSize * CurrentIndentLevel; i++)
             {
                 IndentString += IndentChar.ToString();
             }                       
@@ -135,7 +135,7 @@ namespace NSIntegrationServiceCommon.Common
                 CurrentIndentLevel--;
             }
 
-            for (int i = 0; i < IndentLevel * CurrentIndentLevel; i++)
+            for (int i = 0; i < IndentSize * CurrentIndentLevel; i++)
             {
                 IndentString += IndentChar.ToString();
             }            
