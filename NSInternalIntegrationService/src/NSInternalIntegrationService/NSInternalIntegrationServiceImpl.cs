@@ -79,7 +79,7 @@ namespace NSInternalIntegrationService
 				returnValue = ValidateIntegrationDocument(xmlDocument);
 
 				var xdoc = XDocument.Parse(returnValue);
-				var ns = (XNamespace) "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
+				XNamespace ns = "http://www.agency.example/NavisionStat/NavisionStatIntegration/2009/05/01";
 				var integrationOutbound = xdoc.Element(ns + "NavisionStatIntegrationOutbound");
 				var batch = integrationOutbound.Element(ns + "Batch");
 				var batchStatus = batch.Attribute("Status").Value;

@@ -55,7 +55,7 @@ namespace NavisionStatIntegrationService
             {
                 result = false;
                 // Uventet fejl og oplysning om værdier til support, og fejl til BC System/integrationsautomatik
-                throw new FaultException(integrationE.Message, new FaultCode(string.Format("NavisionStatIntegrationService.InvokeNavisionStatIntegration()")));
+                throw new FaultException(integrationE.Message, new FaultCode("NavisionStatIntegrationService.InvokeNavisionStatIntegration()"));
             }
             catch (Exception ex)
             {
@@ -63,7 +63,7 @@ namespace NavisionStatIntegrationService
                 logging?.LogMessageError(ex.Message);
                 response = string.Format("WS='{0}' Fejl='{1}'", settings?.WSApplicationDirectory, ex.Message);
                 // Uventet fejl og oplysning om værdier til support, og fejl til BC System/integrationsautomatik
-                throw new FaultException(response, new FaultCode(string.Format("NavisionStatIntegrationService.InvokeNavisionStatIntegration()")));
+                throw new FaultException(response, new FaultCode("NavisionStatIntegrationService.InvokeNavisionStatIntegration()"));
             }
             finally
             {
